@@ -28,14 +28,14 @@ namespace Logic
         private void buildDataKnowledgeFromHtml(string htmlOutput)
         {
             int indexValue;
-            int indexValue2;
+            int endIndex;
             int reputationValue;
 
             indexValue = htmlOutput.IndexOf("summarycount", 0);
             indexValue = htmlOutput.IndexOf(">", indexValue) + 1;
-            indexValue2 = htmlOutput.IndexOf("<", indexValue);
+            endIndex = htmlOutput.IndexOf("<", indexValue);
 
-            reputationValue = Convert.ToInt32(htmlOutput.Substring(indexValue, indexValue2 - indexValue).Trim().Replace(",", ""));
+            reputationValue = Convert.ToInt32(htmlOutput.Substring(indexValue, endIndex - indexValue).Trim().Replace(",", ""));
             this.User.Reputation = reputationValue;
 
             if (this.User.Variation != 0)
@@ -44,7 +44,7 @@ namespace Logic
                 getAllPostsLinkForQuestion(htmlOutput);
                 getAllPostsLinkForAccepted(htmlOutput);
 
-                string htmlPostOutput, regionalHtmlOutput;
+                string htmlPostOutput, answerId;
 
                 // prendo ogni singolo post e vado ad ottenere i punti
                 foreach (KeyValuePair<string, Post> singlePost in this.User.posts)
@@ -56,8 +56,8 @@ namespace Logic
                             indexValue = htmlPostOutput.IndexOf("<input type=\"hidden\"", 0);
                         else
                         {
-                            regionalHtmlOutput = singlePost.Key.Substring(singlePost.Key.IndexOf("#") + 1, singlePost.Key.Length - singlePost.Key.IndexOf("#") - 1);
-                            indexValue = htmlPostOutput.IndexOf("<input type=\"hidden\" value=\"" + regionalHtmlOutput + "\" />", 0);
+                            answerId = singlePost.Key.Substring(singlePost.Key.IndexOf("#") + 1, singlePost.Key.Length - singlePost.Key.IndexOf("#") - 1);
+                            indexValue = htmlPostOutput.IndexOf("<input type=\"hidden\" value=\"" + answerId + "\" />", 0);
                         }
 
                         if (indexValue == -1)
@@ -65,9 +65,9 @@ namespace Logic
 
                         indexValue = htmlPostOutput.IndexOf("vote-count-post", indexValue + 1);
                         indexValue = htmlPostOutput.IndexOf(">", indexValue + 1) + 1;
-                        indexValue2 = htmlPostOutput.IndexOf("<", indexValue);
+                        endIndex = htmlPostOutput.IndexOf("<", indexValue);
 
-                        singlePost.Value.Vote = Convert.ToInt32(htmlPostOutput.Substring(indexValue, indexValue2 - indexValue).Trim());
+                        singlePost.Value.Vote = Convert.ToInt32(htmlPostOutput.Substring(indexValue, endIndex - indexValue).Trim());
                     }
                     catch
                     {
@@ -115,24 +115,24 @@ namespace Logic
 
         private void getLink(string htmlOutput, string firstTag)
         {
-            int valueIndex2;
-            int safeValue = 0;
+            int endIndex;
+            int indexValue = 0;
             string singleLink;
 
             while (true)
             {
-                if (safeValue == -1) break;
+                if (indexValue == -1) break;
 
                 try
                 {
-                    safeValue = htmlOutput.IndexOf(firstTag, safeValue);
-                    if (safeValue == -1) return;
+                    indexValue = htmlOutput.IndexOf(firstTag, indexValue);
+                    if (indexValue == -1) return;
 
-                    safeValue = htmlOutput.IndexOf("<a hre", safeValue);
-                    safeValue = htmlOutput.IndexOf("\"", safeValue) + 1;
-                    valueIndex2 = htmlOutput.IndexOf("\"", safeValue + 1);
+                    indexValue = htmlOutput.IndexOf("<a hre", indexValue);
+                    indexValue = htmlOutput.IndexOf("\"", indexValue) + 1;
+                    endIndex = htmlOutput.IndexOf("\"", indexValue + 1);
 
-                    singleLink = @"http://www.stackoverflow.com" + htmlOutput.Substring(safeValue, valueIndex2 - safeValue);
+                    singleLink = @"http://www.stackoverflow.com" + htmlOutput.Substring(indexValue, endIndex - indexValue);
 
                     this.User.AddPostLink(singleLink);
                 }
