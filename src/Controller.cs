@@ -29,14 +29,12 @@ namespace Logic
         {
             int indexValue;
             int endIndex;
-            int reputationValue;
 
             indexValue = htmlOutput.IndexOf("summarycount", 0);
             indexValue = htmlOutput.IndexOf(">", indexValue) + 1;
             endIndex = htmlOutput.IndexOf("<", indexValue);
 
-            reputationValue = Convert.ToInt32(htmlOutput.Substring(indexValue, endIndex - indexValue).Trim().Replace(",", ""));
-            this.User.Reputation = reputationValue;
+            this.User.Reputation = Convert.ToInt32(htmlOutput.Substring(indexValue, endIndex - indexValue).Trim().Replace(",", ""));
 
             if (this.User.Variation != 0)
             {
@@ -159,11 +157,7 @@ namespace Logic
 
         public BindingList<Statistic> getOnlyPostWithVariation()
         {
-            BindingList<Statistic> returnValue = new BindingList<Statistic>();
-
-            returnValue = getLastPostFollowUp();
-
-            var lastPostWithVariation = returnValue.Where(n => n.Variation != 0).OrderByDescending(n => n.Variation);
+            var lastPostWithVariation = getLastPostFollowUp().Where(n => n.Variation != 0).OrderByDescending(n => n.Variation);
 
             return new BindingList<Statistic>(lastPostWithVariation.ToList());
         }
